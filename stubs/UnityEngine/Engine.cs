@@ -37,13 +37,15 @@ namespace UnityEngine
                 Frame();
         }
 
-        public static void Frame()
+        /// <summary>One frame; input events (a tap's handler) run before the Updates, as Unity's event system does.</summary>
+        public static void Frame(Action events = null)
         {
             frame++;
             Each(StartOnce);
             Each(b => Send(b, "FixedUpdate"));
             Collide();
             Each(StartOnce);
+            events?.Invoke();
             Each(b => Send(b, "Update"));
             foreach (var r in routines.ToList())
                 if (!r.owner.gameObject.destroyed && r.ready())
@@ -54,7 +56,7 @@ namespace UnityEngine
             SceneManagement.SceneManager.Apply();
         }
 
-        /// <summary>Unloads the scene and builds scene n with the builder the host registered.</summary>
+        /// <summary>Unloads the scene, builds scene n with the builder the host registered, then Awake and Start.</summary>
         public static void Load(int n)
         {
             foreach (GameObject o in objects)
@@ -69,6 +71,7 @@ namespace UnityEngine
             List<MonoBehaviour> built = awakes;
             awakes = null;
             built.ForEach(b => Send(b, "Awake"));
+            Each(StartOnce);
         }
 
         static void Each(Action<MonoBehaviour> call)
@@ -99,7 +102,7 @@ namespace UnityEngine
             }
             catch (TargetInvocationException e)
             {
-                Debug.LogError(e.InnerException);
+                Debug.LogError(e.InnerException.GetType().Name + ": " + e.InnerException.Message);
             }
         }
 
@@ -118,7 +121,7 @@ namespace UnityEngine
             }
             catch (Exception e)
             {
-                Debug.LogError(e);
+                Debug.LogError(e.GetType().Name + ": " + e.Message);
                 more = false;
             }
             int index = routines.FindIndex(r => r.routine == routine);
