@@ -20,6 +20,10 @@ public static class Program
                 scene = int.Parse(args[++i]);
             else if (args[i] == "--location")
                 Locate(args[++i]);
+            else if (args[i] == "--weather")
+                Scenes.weatherUrl = args[++i];
+            else if (args[i] == "--blocking")
+                Scenes.blocking = true;
         }
         PlayerPrefs.Open("playerprefs.txt");
         Scenes.Register();
@@ -108,6 +112,10 @@ public static class Player
 /// <summary>The build's scenes: 0 the intro dialogue, 1 to 5 the game, 6 the location check.</summary>
 public static class Scenes
 {
+    /// <summary>The weather service's address (--weather), and the blocking fetch (--blocking).</summary>
+    public static string weatherUrl;
+    public static bool blocking;
+
     public static void Register()
     {
         SceneManager.builders[0] = Intro;
@@ -211,6 +219,8 @@ public static class Scenes
         WeatherManager weather = Make("WeatherManager").AddComponent<WeatherManager>();
         weather.mode = "xml";
         weather.weatherID = "example-key";
+        weather.Android = !blocking;
+        weather.weatherUrl = weatherUrl ?? weather.weatherUrl;
         weather.tempratureText = Label("temperature", null);
         weather.weather = Make("weatherIcon").AddComponent<Image>();
         weather.weatherSprite = new[] { "sunny", "cloudy", "rainy", "snow" }.Select(name => new Sprite { name = name }).ToArray();

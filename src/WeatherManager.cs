@@ -23,6 +23,8 @@ public class WeatherManager : MonoBehaviour
     public float temprature;
     public string mode;
     public string url;
+    /// <summary>The weather service's current-weather address, set per build or run.</summary>
+    public string weatherUrl = "https://api.openweathermap.org/data/2.5/weather";
     public string str;
     public Text tempratureText;
     public Image weather;
@@ -130,7 +132,7 @@ public class WeatherManager : MonoBehaviour
         // temperature is reused.
         if (now.Hour > previous.Hour || now.Date != previous.Date)
         {
-            url = "https://api.openweathermap.org/data/2.5/weather?lat=" + lat + "&lon=" + longt + "&appid=" + weatherID + "&mode=" + mode;
+            url = weatherUrl + "?lat=" + lat + "&lon=" + longt + "&appid=" + weatherID + "&mode=" + mode;
 
             XmlDocument doc = new XmlDocument();
             doc.Load(url);
@@ -173,6 +175,7 @@ public class WeatherManager : MonoBehaviour
             {
                 p.setSceneToLoad(2 + 2);
             }
+            PlayerPrefs.SetString("Date", string.Empty + now);
 
         }
         else
@@ -225,7 +228,7 @@ public class WeatherManager : MonoBehaviour
         now = System.DateTime.Now;
         if (now.Hour > previous.Hour || now.Date != previous.Date)
         {
-            url = "https://api.openweathermap.org/data/2.5/weather?lat=" + lat + "&lon=" + longt + "&appid=" + weatherID + "&mode=" + mode;
+            url = weatherUrl + "?lat=" + lat + "&lon=" + longt + "&appid=" + weatherID + "&mode=" + mode;
 
             XmlDocument tempXML = new XmlDocument();
             // Sets no resolver, so LoadXml does not fetch external resources that the response
@@ -274,6 +277,7 @@ public class WeatherManager : MonoBehaviour
             {
                 p.setSceneToLoad(2 + 2);
             }
+            PlayerPrefs.SetString("Date", string.Empty + now);
         }
         else
         {

@@ -8,14 +8,14 @@ using Xunit;
 /// <summary>One test a job, through the example's own scenes and the player's commands.</summary>
 public class JobTests
 {
-    internal static void Start(int scene, bool tutorialDone = true, bool location = false, LocationServiceStatus status = LocationServiceStatus.Stopped)
+    internal static void Start(int scene, bool tutorialDone = true, bool location = false, LocationServiceStatus status = LocationServiceStatus.Stopped, float lat = 1.5f, float lon = 2.5f)
     {
         PlayerPrefs.DeleteAll();
         new playerPrefManager().setTutorial(tutorialDone ? 1 : 0);
         Engine.quit = false;
         Input.location.isEnabledByUser = location;
         Input.location.status = status;
-        Input.location.lastData = new LocationInfo { latitude = 1.5f, longitude = 2.5f };
+        Input.location.lastData = new LocationInfo { latitude = lat, longitude = lon };
         Advertisement.result = ShowResult.Finished;
         Scenes.Register();
         Engine.Load(scene);
