@@ -41,7 +41,7 @@ public static class Program
             Input.location.status = status;
         else
         {
-            float[] p = fix.Split(',').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+            float[] p = Player.Numbers(fix);
             Input.location.lastData = new LocationInfo { latitude = p[0], longitude = p[1], horizontalAccuracy = 10, timestamp = DateTimeOffset.UtcNow.ToUnixTimeSeconds() };
         }
     }
@@ -62,7 +62,7 @@ public static class Player
         else if (w[0] == "swipe")
             for (int i = 1; i < w.Length && !Engine.quit; i++)
             {
-                float[] p = w[i].Split(',').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+                float[] p = Numbers(w[i]);
                 Input.Feed(p[0], p[1], i == w.Length - 1 ? TouchPhase.Ended : i == 1 ? TouchPhase.Began : TouchPhase.Moved);
                 Engine.Frame();
             }
@@ -83,6 +83,12 @@ public static class Player
             Console.Write(Look());
         else
             Console.WriteLine("cannot: " + line);
+    }
+
+    /// <summary>"X,Y" as numbers.</summary>
+    internal static float[] Numbers(string pair)
+    {
+        return pair.Split(',').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
     }
 
     static T Find<T>(string name) where T : Component

@@ -49,7 +49,7 @@ namespace UnityEngine
             Each(b => Send(b, "Update"));
             foreach (var r in routines.ToList())
                 if (!r.owner.gameObject.destroyed && r.ready())
-                    Advance(r.owner, r.routine);
+                    Advance(r.routine);
             routines.RemoveAll(r => r.owner.gameObject.destroyed);
             objects.RemoveAll(o => o.destroyed);
             Input.EndFrame();
@@ -109,10 +109,10 @@ namespace UnityEngine
         internal static void StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             routines.Add((owner, routine, null));
-            Advance(owner, routine);
+            Advance(routine);
         }
 
-        static void Advance(MonoBehaviour owner, IEnumerator routine)
+        static void Advance(IEnumerator routine)
         {
             bool more;
             try
@@ -139,7 +139,7 @@ namespace UnityEngine
                 float until = Time.time + wait.seconds;
                 ready = () => Time.time >= until - 0.0001f;
             }
-            routines[index] = (owner, routine, ready);
+            routines[index] = (routines[index].owner, routine, ready);
         }
 
         static void Collide()
@@ -158,11 +158,15 @@ namespace UnityEngine
             touching = now;
             foreach (var (a, b) in hits)
             {
-                foreach (MonoBehaviour m in a.gameObject.components.OfType<MonoBehaviour>().ToList())
-                    Send(m, "OnCollisionEnter", new Collision { collider = b });
-                foreach (MonoBehaviour m in b.gameObject.components.OfType<MonoBehaviour>().ToList())
-                    Send(m, "OnCollisionEnter", new Collision { collider = a });
+                Hit(a, b);
+                Hit(b, a);
             }
+        }
+
+        static void Hit(BoxCollider self, BoxCollider other)
+        {
+            foreach (MonoBehaviour m in self.gameObject.components.OfType<MonoBehaviour>().ToList())
+                Send(m, "OnCollisionEnter", new Collision { collider = other });
         }
     }
 
