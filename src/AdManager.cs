@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.Advertisements;
 
@@ -5,12 +6,17 @@ public class AdManager : MonoBehaviour
 {
     public string unityGameID;
 
-    void Start()
+    IEnumerator Start()
     {
         Advertisement.Initialize(unityGameID, true);
-        // Plays an ad at start only when the saved ad flag is 1, which a lost round sets.
-        if((transform.GetComponent<playerPrefManager>().getAd() == 1)  && Advertisement.isInitialized)
+        // Plays an ad at start only when the saved ad flag is 1, which a lost round sets. The ads
+        // finish initializing later, so the ad waits for them.
+        if(transform.GetComponent<playerPrefManager>().getAd() == 1)
+        {
+            while (!Advertisement.isInitialized)
+                yield return null;
             showAd();
+        }
     }
 
     void showAd()

@@ -107,7 +107,7 @@ public class GameManager : MonoBehaviour {
         if (spawned < spawnPosition.Length)
         {
             Quaternion rotation = Quaternion.Euler(36, -90, -60);
-            Instantiate(civilian[Random.Range(0, civilian.Length - 1)], spawnPosition[spawned], rotation);
+            Instantiate(civilian[Random.Range(0, civilian.Length)], spawnPosition[spawned], rotation);
             spawned++;
         }
     }

@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using UnityEngine.Networking;
 using System.IO;
 using System.Xml;
+using System.Globalization;
 
 /// <summary>
 /// Gets one location fix, then fetches the weather from OpenWeatherMap at most once per clock hour.
@@ -84,10 +85,11 @@ public class WeatherManager : MonoBehaviour
             maxWait--;
         }
 
-        if (maxWait < 1)
+        if (Input.location.status == LocationServiceStatus.Initializing)
         {
             tempratureText.text = "Timed out";
             weatherButton.SetActive(false);
+            Input.location.Stop();
             yield break;
         }
 
@@ -95,6 +97,7 @@ public class WeatherManager : MonoBehaviour
         {
             tempratureText.text = "Unable to determine device location";
             weatherButton.SetActive(false);
+            Input.location.Stop();
             yield break;
         }
         else
@@ -132,7 +135,7 @@ public class WeatherManager : MonoBehaviour
         // temperature is reused.
         if (now.Hour > previous.Hour || now.Date != previous.Date)
         {
-            url = weatherUrl + "?lat=" + lat + "&lon=" + longt + "&appid=" + weatherID + "&mode=" + mode;
+            url = weatherUrl + "?lat=" + lat.ToString(CultureInfo.InvariantCulture) + "&lon=" + longt.ToString(CultureInfo.InvariantCulture) + "&appid=" + weatherID + "&mode=" + mode;
 
             XmlDocument doc = new XmlDocument();
             doc.Load(url);
@@ -144,7 +147,7 @@ public class WeatherManager : MonoBehaviour
 
             // OpenWeatherMap returns Kelvin when no units parameter is given. For example, 293.15
             // - 273.15 = 20 °C.
-            temprature = float.Parse(string.Empty + doc.SelectSingleNode("//current/temperature/@value").Value) - 273.15f;
+            temprature = float.Parse(string.Empty + doc.SelectSingleNode("//current/temperature/@value").Value, CultureInfo.InvariantCulture) - 273.15f;
             p.setTemprature(temprature);
 
 
@@ -155,7 +158,7 @@ public class WeatherManager : MonoBehaviour
             humidity = string.Empty + doc.SelectSingleNode("//current/humidity/@value").Value;
 
             // Converts m/s to km/h and truncates: 5 m/s * 3600 / 1000 = 18 km/h.
-            windspeed = string.Empty + (int)(float.Parse(doc.SelectSingleNode("//current/wind/speed/@value").Value) * 60 * 60 / 1000) + "km/h";
+            windspeed = string.Empty + (int)(float.Parse(doc.SelectSingleNode("//current/wind/speed/@value").Value, CultureInfo.InvariantCulture) * 60 * 60 / 1000) + "km/h";
             windspeed = windspeed + " " + doc.SelectSingleNode("//current/wind/direction/@code").Value;
 
             // The condition must be stored before the scene choice, because the middle branch
@@ -228,7 +231,7 @@ public class WeatherManager : MonoBehaviour
         now = System.DateTime.Now;
         if (now.Hour > previous.Hour || now.Date != previous.Date)
         {
-            url = weatherUrl + "?lat=" + lat + "&lon=" + longt + "&appid=" + weatherID + "&mode=" + mode;
+            url = weatherUrl + "?lat=" + lat.ToString(CultureInfo.InvariantCulture) + "&lon=" + longt.ToString(CultureInfo.InvariantCulture) + "&appid=" + weatherID + "&mode=" + mode;
 
             XmlDocument tempXML = new XmlDocument();
             // Sets no resolver, so LoadXml does not fetch external resources that the response
@@ -249,7 +252,7 @@ public class WeatherManager : MonoBehaviour
 
             // Converts Kelvin to Celsius: 275.15 K gives 2 °C, which is the lower bound of the
             // middle scene range.
-            temprature = float.Parse(string.Empty + tempXML.SelectSingleNode("//current/temperature/@value").Value) - 273.15f;
+            temprature = float.Parse(string.Empty + tempXML.SelectSingleNode("//current/temperature/@value").Value, CultureInfo.InvariantCulture) - 273.15f;
             p.setTemprature(temprature);
 
 
@@ -260,7 +263,7 @@ public class WeatherManager : MonoBehaviour
             humidity = string.Empty + tempXML.SelectSingleNode("//current/humidity/@value").Value;
 
             // Converts m/s to km/h with truncation: 3.5 m/s gives 12.6, shown as 12km/h.
-            windspeed = string.Empty + (int)(float.Parse(tempXML.SelectSingleNode("//current/wind/speed/@value").Value) * 60 * 60 / 1000) + "km/h";
+            windspeed = string.Empty + (int)(float.Parse(tempXML.SelectSingleNode("//current/wind/speed/@value").Value, CultureInfo.InvariantCulture) * 60 * 60 / 1000) + "km/h";
             windspeed = windspeed + " " + tempXML.SelectSingleNode("//current/wind/direction/@code").Value;
 
             // Stored before the scene choice, which reads it back in the middle temperature range.

@@ -40,16 +40,18 @@ public class tests : MonoBehaviour
             maxWait--;
         }
 
-        // maxWait reaching 0 means the service was still initializing after every poll.
-        if (maxWait < 1)
+        // Still initializing after every poll means it timed out.
+        if (Input.location.status == LocationServiceStatus.Initializing)
         {
             latLong.text = "Timed out";
+            Input.location.Stop();
             yield break;
         }
 
         if (Input.location.status == LocationServiceStatus.Failed)
         {
             latLong.text = "Unable to determine device location";
+            Input.location.Stop();
             yield break;
         }
         else

@@ -113,6 +113,12 @@ public class JobTests
         for (int i = 0; i < 3; i++)
             Game.spawnCivilian();
         Assert.Equal(3, Game.spawned);
+        for (int i = 0; i < 60 && !Shown("civilianC(Clone)"); i++)
+        {
+            Game.spawned = 0;
+            Game.spawnCivilian();
+        }
+        Assert.True(Shown("civilianC(Clone)"));
     }
 
     [Fact]
@@ -178,6 +184,9 @@ public class JobTests
         string restart = Play("press restart");
         Assert.Contains(DateTime.Now.Month == 10 && DateTime.Now.Day == 31 ? "scene 5" : "scene 3", restart);
         Assert.Contains("ad: interstitial played", restart);
+        Advertisement.initializedAt = null;
+        Engine.Load(1);
+        Assert.Contains("ad: interstitial played", Play("wait 0.1"));
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -21,10 +22,13 @@ public class WeatherTests
     static string Shows(string name) => JobTests.Get<Text>(name).text;
 
     [Fact]
-    public void BothPathsShowTheNearestPlacesWeatherAndChooseItsScene()
+    public void BothPathsShowTheNearestPlacesWeatherAndChooseItsSceneAlsoWhereTheDecimalIsAComma()
     {
-        foreach (bool blocking in new[] { false, true })
+        CultureInfo culture = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        foreach (var (blocking, decimals) in new[] { (false, culture), (true, culture), (false, comma), (true, comma) })
         {
+            CultureInfo.CurrentCulture = decimals;
             StartAt(51.5f, -0.1f, blocking);
             Assert.Equal("12°", Shows("temperature"));
             Assert.Equal("rainy", JobTests.Get<Image>("weatherIcon").sprite.name);
@@ -35,6 +39,7 @@ public class WeatherTests
             Assert.Equal(12, new playerPrefManager().getTemprature());
             Assert.Equal(3, PlayerPrefs.GetInt("SceneToLoad"));
         }
+        CultureInfo.CurrentCulture = culture;
     }
 
     [Fact]

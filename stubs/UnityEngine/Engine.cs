@@ -90,7 +90,8 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Calls a magic method, public or not, logging what it throws as Unity does.</summary>
+        /// <summary>Calls a magic method, public or not, logging what it throws as Unity does; one
+        /// that returns a coroutine runs as one.</summary>
         internal static void Send(MonoBehaviour b, string name, params object[] args)
         {
             Type type = b.GetType();
@@ -98,7 +99,8 @@ namespace UnityEngine
                 methods[(type, name)] = method = type.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             try
             {
-                method?.Invoke(b, method.GetParameters().Length == 0 ? null : args);
+                if (method?.Invoke(b, method.GetParameters().Length == 0 ? null : args) is IEnumerator routine)
+                    StartCoroutine(b, routine);
             }
             catch (TargetInvocationException e)
             {

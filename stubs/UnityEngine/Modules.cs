@@ -91,11 +91,14 @@ namespace UnityEngine.Advertisements
     {
         /// <summary>What a video reports: Finished unless a test sets another.</summary>
         public static ShowResult result = ShowResult.Finished;
-        public static bool isInitialized { get; private set; }
+        /// <summary>The frame of the first Initialize; null at a launch, which the host may begin again.</summary>
+        public static long? initializedAt;
+        /// <summary>Initialization finishes in the background, here on the next frame.</summary>
+        public static bool isInitialized => initializedAt < Engine.frame;
 
         public static void Initialize(string gameId, bool testMode)
         {
-            isInitialized = true;
+            initializedAt ??= Engine.frame;
         }
 
         public static void Show()

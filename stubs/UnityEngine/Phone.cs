@@ -67,7 +67,7 @@ namespace UnityEngine
     }
 
     /// <summary>The host sets whether the user enabled it, the fix, or a status of Initializing or
-    /// Failed that Start() then leaves as it is.</summary>
+    /// Failed that Start() and Stop() then leave as it is.</summary>
     public class LocationService
     {
         public bool isEnabledByUser { get; set; }
@@ -82,7 +82,8 @@ namespace UnityEngine
 
         public void Stop()
         {
-            status = LocationServiceStatus.Stopped;
+            if (status == LocationServiceStatus.Running)
+                status = LocationServiceStatus.Stopped;
         }
     }
 
