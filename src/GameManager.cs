@@ -33,7 +33,7 @@ public class GameManager : MonoBehaviour {
     public List<Vector3> secondTouch;
     public List<Vector3> firstDirection;
     public List<Vector3> secondDirection;
-    private int scoreLast2;
+    private int lastSpawnScore;
     // Use this for initialization
     void Start () {
         firstTouch = new List<Vector3>();
@@ -63,11 +63,11 @@ public class GameManager : MonoBehaviour {
 
         scoreText.text = string.Empty+score;
         gameOverScore.text = string.Empty+score;
-        // spawnScore must be nonzero. scoreLast2 stops one multiple from spawning every frame;
-        // score 0 matches the default 0, so nothing spawns at start.
-        if ((score % spawnScore == 0) && (score!=scoreLast2))
+        // spawnScore must be nonzero. lastSpawnScore stops one multiple from spawning every
+        // frame; score 0 matches the default 0, so nothing spawns at start.
+        if ((score % spawnScore == 0) && (score!=lastSpawnScore))
         {
-            scoreLast2 = score;
+            lastSpawnScore = score;
             spawn = true;
         }
         // Bullet hits before the tutorial is done also set spawn.
