@@ -176,7 +176,7 @@ public class WeatherManager : MonoBehaviour
             }
             else
             {
-                p.setSceneToLoad(2 + 2);
+                p.setSceneToLoad(4);
             }
             PlayerPrefs.SetString("Date", string.Empty + now);
 
@@ -205,14 +205,14 @@ public class WeatherManager : MonoBehaviour
             // particles.
             if (p.getWeatherConditions() == 2)
             {
-                GameObject newParticles = Instantiate(weatherEffect[0]);
+                Instantiate(weatherEffect[0]);
 
             }
             else if (p.getWeatherConditions() == 3)
             {
 
 
-                GameObject newParticles = Instantiate(weatherEffect[1]);
+                Instantiate(weatherEffect[1]);
 
 
             }
@@ -278,7 +278,7 @@ public class WeatherManager : MonoBehaviour
             }
             else
             {
-                p.setSceneToLoad(2 + 2);
+                p.setSceneToLoad(4);
             }
             PlayerPrefs.SetString("Date", string.Empty + now);
         }
@@ -304,14 +304,14 @@ public class WeatherManager : MonoBehaviour
             // instance.
             if (p.getWeatherConditions() == 2)
             {
-                GameObject newParticles = Instantiate(weatherEffect[0]);
+                Instantiate(weatherEffect[0]);
 
             }
             else if (p.getWeatherConditions() == 3)
             {
 
 
-                GameObject newParticles = Instantiate(weatherEffect[1]);
+                Instantiate(weatherEffect[1]);
 
 
             }
