@@ -24,9 +24,8 @@ public class Dialogue : MonoBehaviour {
             dialogue[i].SetActive(false);
         }
 
-        playerPrefManager adPrefs = new playerPrefManager();
         // Clears the ad flag so the scene loaded after the dialogue opens without an ad.
-        adPrefs.setAd(0);
+        t.setAd(0);
         dialogueSelection = 0;
         dialogue[0].SetActive(true);
     }
