@@ -26,20 +26,26 @@ public class WeatherTests
     {
         CultureInfo culture = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
         comma.NumberFormat.NumberDecimalSeparator = ",";
-        foreach (var (blocking, decimals) in new[] { (false, culture), (true, culture), (false, comma), (true, comma) })
+        try
         {
-            CultureInfo.CurrentCulture = decimals;
-            StartAt(51.5f, -0.1f, blocking);
-            Assert.Equal("12°", Shows("temperature"));
-            Assert.Equal("rainy", JobTests.Get<Image>("weatherIcon").sprite.name);
-            JobTests.Play("press weather");
-            Assert.Equal(new[] { "light rain", "12°", "Humidty: 81", "Wind: 18km/h SW", "London" }, new[] { "description", "panelTemperature", "humidity", "wind", "city" }.Select(Shows));
-            Assert.NotNull(GameObject.Find("rain(Clone)"));
-            Assert.Equal(2, new playerPrefManager().getWeatherConditions());
-            Assert.Equal(12, new playerPrefManager().getTemprature());
-            Assert.Equal(3, PlayerPrefs.GetInt("SceneToLoad"));
+            foreach (var (blocking, decimals) in new[] { (false, culture), (true, culture), (false, comma), (true, comma) })
+            {
+                CultureInfo.CurrentCulture = decimals;
+                StartAt(51.5f, -0.1f, blocking);
+                Assert.Equal("12°", Shows("temperature"));
+                Assert.Equal("rainy", JobTests.Get<Image>("weatherIcon").sprite.name);
+                JobTests.Play("press weather");
+                Assert.Equal(new[] { "light rain", "12°", "Humidty: 81", "Wind: 18km/h SW", "London" }, new[] { "description", "panelTemperature", "humidity", "wind", "city" }.Select(Shows));
+                Assert.NotNull(GameObject.Find("rain(Clone)"));
+                Assert.Equal(2, new playerPrefManager().getWeatherConditions());
+                Assert.Equal(12, new playerPrefManager().getTemprature());
+                Assert.Equal(3, PlayerPrefs.GetInt("SceneToLoad"));
+            }
         }
-        CultureInfo.CurrentCulture = culture;
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
